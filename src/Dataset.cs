@@ -1,6 +1,5 @@
 using NHibernate;
 using NHibernate.Cfg;
-using System.ComponentModel;
 using TracingDB.Entities;
 
 namespace TracingDB
@@ -71,7 +70,7 @@ namespace TracingDB
     {
         None = 0,
         ReferenceRecord = 1 << 0,
-        AssociatedRecord = 1 << 1,
+        PartAssembled = 1 << 1,
         OracleQuery = 1 << 2
     }
 

@@ -1,7 +1,3 @@
-using NHibernate;
-using NHibernate.Cfg;
-using TracingDB.Entities;
-
 namespace TracingDB
 {
     /// <summary>

@@ -274,9 +274,8 @@ namespace TracingDB
             if (data.Count == 0)
                 return data;
 
-            // oldLen is never used; the old row is read by oldIndex, which assumes its length
-            // equals the count of non-OracleQuery items.
-            int oldLen = data[0].Length;
+            // The old row is read by oldIndex, which assumes its length equals the count of
+            // non-OracleQuery items.
             int newLen = items.Count;
 
             for (int rec = 0; rec < data.Count; rec++)

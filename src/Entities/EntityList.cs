@@ -188,8 +188,7 @@ namespace TracingDB.Entities
             : this()
         {
             Name = name;
-            // 0 is SubClass.Invalid until a real subclass is set.
-            SubClass = 0;
+            SubClass = (int)TracingDB.SubClass.Invalid;
             Description = string.Empty;
             ReleaseNotes = string.Empty;
             CreatedBy = "admin";

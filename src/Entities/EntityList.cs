@@ -230,10 +230,10 @@ namespace TracingDB.Entities
         /// </summary>
         public static Process GetProcessFromName(IList<Process> processes, string processName)
         {
-            foreach (var i in processes)
+            foreach (var process in processes)
             {
-                if (i.Name == processName)
-                    return i;
+                if (process.Name == processName)
+                    return process;
             }
             return null;
         }

@@ -49,7 +49,7 @@ namespace TracingDB
 
             try
             {
-                bool bDisol = false;
+                bool ambiguous = false;
 
                 foreach (WMPart part in parts)
                 {
@@ -76,7 +76,7 @@ namespace TracingDB
                         {
                             // A second Batt, Batt1 or Batt2 part means the battery cannot be told
                             // apart; the loop ends here.
-                            if (batteryInfo.BattSapPartNr != null) { bDisol = true; break; }
+                            if (batteryInfo.BattSapPartNr != null) { ambiguous = true; break; }
 
                             batteryInfo.BattSapPartNr = part.Name;
 
@@ -91,14 +91,14 @@ namespace TracingDB
                     // battery date.
                     if (part.CodeType == CodeType.DateMMYY)
                     {
-                        if (batteryInfo.BattMMYY != null) { bDisol = true; break; }
+                        if (batteryInfo.BattMMYY != null) { ambiguous = true; break; }
                         batteryInfo.BattMMYY = part.Code;
                     }
                 }
 
-                // Any second battery tag or second date code stops the scan and sets bDisol, so an
-                // ambiguous board yields null rather than a guess.
-                if (bDisol || !batteryInfo.complete)
+                // Any second battery tag or second date code stops the scan and sets ambiguous, so
+                // an ambiguous board yields null rather than a guess.
+                if (ambiguous || !batteryInfo.complete)
                 {
                     log.ErrorFormat("Battery info. for PcbNr={0} wasn't found in MySQL database", batteryInfo.PcbNumber);
                     return null;
